@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class FaceCamera : MonoBehaviour
+{
+    void Update()
+    {
+        // Copying the camera rotation keeps the object parallel to the view plane rather than
+        // pointing at the camera position.
+        Quaternion newRotation = Camera.main.transform.rotation;
+        transform.rotation = newRotation;
+    }
+}
