@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: objects, components, the frame loop, coroutines, scenes and
-// resources, with only the members the game's scripts call. Rendering and physics are not rebuilt.
+// resources, with only the members the scripts call. Rendering and physics are not rebuilt.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -7,300 +7,287 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+public class Object
 {
-    public class Object
+    public string name;
+
+    public static implicit operator bool(Object o) => o is not null;
+
+    public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
     {
-        public string name;
-
-        public static implicit operator bool(Object o) => o is not null;
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            var prefab = (GameObject)(Object)original;
-            var clone = new GameObject(prefab.name + "(Clone)") { tag = prefab.tag };
-            clone.transform.position = prefab.transform.position;
-            clone.transform.parent = parent;
-            return (T)(Object)clone;
-        }
-
-        public static void DontDestroyOnLoad(Object target) =>
-            ((target as Component)?.gameObject ?? (GameObject)target).kept = true;
-
-        public static T[] FindObjectsOfType<T>() where T : Object =>
-            GameObject.scene.Where(g => g.activeSelf).SelectMany(g => g.components.OfType<T>()).ToArray();
+        var clone = new GameObject(original.name + "(Clone)");
+        clone.transform.parent = parent;
+        return clone as T;
     }
 
-    public class GameObject : Object
+    public static void DontDestroyOnLoad(Object target) => ((Component)target).gameObject.kept = true;
+
+    public static T[] FindObjectsOfType<T>() where T : Object =>
+        GameObject.scene.Where(g => g.activeSelf).SelectMany(g => g.components.OfType<T>()).ToArray();
+}
+
+public class GameObject : Object
+{
+    internal static readonly List<GameObject> scene = new();
+    internal readonly List<Component> components = new();
+    internal bool kept;
+    public string tag = "Untagged";
+    public bool activeSelf { get; private set; } = true;
+    public Transform transform { get; }
+
+    public GameObject(string name)
     {
-        internal static readonly List<GameObject> scene = new List<GameObject>();
-        internal readonly List<Component> components = new List<Component>();
-        internal bool kept;
-        public string tag = "Untagged";
-        public bool activeSelf { get; private set; } = true;
-        public Transform transform { get; }
-        public GameObject gameObject => this;
+        this.name = name;
+        transform = AddComponent<Transform>();
+        scene.Add(this);
+    }
 
-        public GameObject(string name)
+    public void SetActive(bool value) => activeSelf = value;
+    public bool CompareTag(string value) => tag == value;
+
+    public T AddComponent<T>() where T : Component, new()
+    {
+        var component = new T { gameObject = this };
+        components.Add(component);
+        return component;
+    }
+
+    public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
+
+    public T GetComponentInParent<T>()
+    {
+        for (var t = transform; t != null; t = t.parent)
+            if (t.GetComponent<T>() is T found) return found;
+        return default;
+    }
+
+    public static GameObject[] FindGameObjectsWithTag(string tag) =>
+        scene.Where(g => g.activeSelf && g.tag == tag).ToArray();
+
+    public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
+
+    // Calls the named method, private ones too, on each behaviour of this object.
+    public void SendMessage(string methodName, object value)
+    {
+        foreach (var behaviour in components.OfType<MonoBehaviour>().ToList())
+            behaviour.Call(methodName, value);
+    }
+}
+
+public class Component : Object
+{
+    public GameObject gameObject { get; internal set; }
+    public Transform transform => gameObject.transform;
+    public bool CompareTag(string value) => gameObject.CompareTag(value);
+    public T GetComponent<T>() => gameObject.GetComponent<T>();
+    public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
+}
+
+public class Transform : Component
+{
+    public Vector3 position;
+    public Quaternion rotation = new Quaternion(0, 0, 0, 1);
+    public Transform parent;
+    public Vector3 forward => rotation * new Vector3(0, 0, 1);
+}
+
+public class Behaviour : Component
+{
+    public bool enabled = true;
+}
+
+public class MonoBehaviour : Behaviour
+{
+    internal bool started;
+    internal readonly List<IEnumerator> routines = new();
+    private readonly List<IEnumerator> invokes = new();
+
+    public static void print(object message) => Debug.Log(message);
+
+    // Runs up to the first yield now; the frame loop resumes it.
+    public void StartCoroutine(IEnumerator routine)
+    {
+        if (routine.MoveNext()) routines.Add(routine);
+    }
+
+    public void InvokeRepeating(string methodName, float time, float repeatRate)
+    {
+        var routine = Repeat(methodName, time, repeatRate);
+        invokes.Add(routine);
+        StartCoroutine(routine);
+    }
+
+    public void CancelInvoke()
+    {
+        routines.RemoveAll(invokes.Contains);
+        invokes.Clear();
+    }
+
+    private IEnumerator Repeat(string methodName, float time, float repeatRate)
+    {
+        for (var wait = time; ; wait = repeatRate)
         {
-            this.name = name;
-            transform = AddComponent<Transform>();
-            scene.Add(this);
+            yield return new WaitForSeconds(wait);
+            Call(methodName);
         }
+    }
 
-        public void SetActive(bool value) => activeSelf = value;
-        public bool CompareTag(string value) => tag == value;
+    internal object Call(string methodName, params object[] args)
+    {
+        var method = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        return method?.Invoke(this, method.GetParameters().Length == 0 ? null : args);
+    }
+}
 
-        public T AddComponent<T>() where T : Component, new()
-        {
-            var component = new T { gameObject = this };
-            components.Add(component);
-            return component;
-        }
+public class ScriptableObject : Object { }
+public class Texture2D : Object { }
+public class Collider : Component { }
+public class Collision { public Vector3 relativeVelocity; }
 
-        public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
+public class Rigidbody : Component
+{
+    public bool isKinematic = true;
+    public Vector3 velocity;
+    public void WakeUp() { }
+}
 
-        public T GetComponentInParent<T>()
-        {
-            for (var t = transform; t != null; t = t.parent)
+public class Camera : Behaviour
+{
+    public static Camera main => GameObject.FindGameObjectWithTag("MainCamera")?.GetComponent<Camera>();
+}
+
+public class AnimationClip : Object { public float length; }
+public class RuntimeAnimatorController : Object { public AnimationClip[] animationClips; }
+
+public class Animator : Behaviour
+{
+    private readonly HashSet<string> trueBools = new();
+    public RuntimeAnimatorController runtimeAnimatorController;
+
+    public void SetBool(string name, bool value) => _ = value ? trueBools.Add(name) : trueBools.Remove(name);
+    public bool GetBool(string name) => trueBools.Contains(name);
+
+    public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer, float fixedTimeOffset) =>
+        Debug.Log($"{gameObject.name} cross-fades to {stateName} at {fixedTimeOffset:0.00}s");
+}
+
+public class SerializeField : Attribute { }
+public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
+
+public static class Debug
+{
+    public static void Log(object message) => Console.WriteLine(message);
+    public static void LogError(object message) => Console.WriteLine("Error: " + message);
+}
+
+public static class Resources
+{
+    // A prefab is found by its file under the Resources folder shipped beside the build.
+    public static T Load<T>(string path) where T : Object
+    {
+        if (!File.Exists(Path.Combine(AppContext.BaseDirectory, "Resources", path + ".prefab"))) return null;
+        var asset = new GameObject(path);
+        GameObject.scene.Remove(asset);
+        return asset as T;
+    }
+}
+
+public static class Time
+{
+    internal static double clock;
+    public static float time => (float)clock;
+    public static float deltaTime { get; private set; }
+
+    // The frame loop, called with the frame's seconds: OnEnable and Start on a behaviour's first
+    // frame, Update on every frame, then its coroutines resume.
+    public static void Step(float seconds)
+    {
+        deltaTime = seconds;
+        clock += seconds;
+        foreach (var go in GameObject.scene.ToList())
+            foreach (var behaviour in go.components.OfType<MonoBehaviour>().ToList())
             {
-                var found = t.gameObject.GetComponent<T>();
-                if (found != null) return found;
-            }
-            return default;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag) =>
-            scene.Where(g => g.activeSelf && g.tag == tag).ToArray();
-
-        public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-
-        // Calls the named method, private ones too, on each behaviour of this object.
-        public void SendMessage(string methodName, object value)
-        {
-            foreach (var behaviour in components.OfType<MonoBehaviour>().ToList())
-                behaviour.Call(methodName, value);
-        }
-    }
-
-    public class Component : Object
-    {
-        public GameObject gameObject { get; internal set; }
-        public Transform transform => gameObject.transform;
-        public string tag => gameObject.tag;
-        public bool CompareTag(string value) => gameObject.CompareTag(value);
-        public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
-    }
-
-    public class Transform : Component
-    {
-        public Vector3 position;
-        public Quaternion rotation = Quaternion.identity;
-        public Transform parent;
-        public Vector3 forward => rotation * new Vector3(0, 0, 1);
-    }
-
-    public class Behaviour : Component
-    {
-        public bool enabled = true;
-    }
-
-    public class MonoBehaviour : Behaviour
-    {
-        internal bool started;
-        internal readonly List<IEnumerator> routines = new List<IEnumerator>();
-        private readonly List<IEnumerator> invokes = new List<IEnumerator>();
-
-        public static void print(object message) => Debug.Log(message);
-
-        // Runs up to the first yield now; the frame loop resumes it.
-        public void StartCoroutine(IEnumerator routine)
-        {
-            if (routine.MoveNext()) routines.Add(routine);
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            var routine = Repeat(methodName, time, repeatRate);
-            invokes.Add(routine);
-            StartCoroutine(routine);
-        }
-
-        public void CancelInvoke()
-        {
-            routines.RemoveAll(invokes.Contains);
-            invokes.Clear();
-        }
-
-        private IEnumerator Repeat(string methodName, float time, float repeatRate)
-        {
-            yield return new WaitForSeconds(time);
-            while (true)
-            {
-                Call(methodName);
-                yield return new WaitForSeconds(repeatRate);
-            }
-        }
-
-        internal object Call(string methodName, params object[] args)
-        {
-            var method = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            if (method == null) return null;
-            return method.Invoke(this, method.GetParameters().Length == 0 ? null : args);
-        }
-    }
-
-    public class ScriptableObject : Object { }
-    public class Texture2D : Object { }
-    public class Rigidbody : Component
-    {
-        public bool isKinematic = true;
-        public Vector3 velocity;
-        public void WakeUp() { }
-    }
-    public class Collider : Component { }
-    public class Collision
-    {
-        public Vector3 relativeVelocity;
-    }
-
-    public class Camera : Behaviour
-    {
-        public static Camera main => GameObject.FindGameObjectWithTag("MainCamera")?.GetComponent<Camera>();
-    }
-
-    public class AnimationClip : Object
-    {
-        public float length;
-    }
-
-    public class RuntimeAnimatorController : Object
-    {
-        public AnimationClip[] animationClips;
-    }
-
-    public class Animator : Behaviour
-    {
-        private readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-        public RuntimeAnimatorController runtimeAnimatorController;
-        public void SetBool(string name, bool value) => bools[name] = value;
-        public bool GetBool(string name) => bools.TryGetValue(name, out var value) && value;
-
-        public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer, float fixedTimeOffset) =>
-            Debug.Log($"{gameObject.name} cross-fades to {stateName} at {fixedTimeOffset:0.00}s");
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class SerializeField : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class HeaderAttribute : Attribute
-    {
-        public HeaderAttribute(string header) { }
-    }
-
-    public static class Debug
-    {
-        public static void Log(object message) => Console.WriteLine(message);
-        public static void LogError(object message) => Console.WriteLine("Error: " + message);
-    }
-
-    public static class Resources
-    {
-        // A prefab is found by its file under the Resources folder shipped beside the build.
-        public static T Load<T>(string path) where T : Object
-        {
-            if (!File.Exists(Path.Combine(AppContext.BaseDirectory, "Resources", path + ".prefab"))) return null;
-            var asset = new GameObject(Path.GetFileName(path));
-            GameObject.scene.Remove(asset);
-            return asset as T;
-        }
-    }
-
-    public static class Time
-    {
-        internal static double clock;
-        public static float time => (float)clock;
-        public static float deltaTime { get; private set; }
-
-        // The frame loop: the start and the tests call it with each frame's seconds.
-        public static void Step(float seconds)
-        {
-            deltaTime = seconds;
-            clock += seconds;
-            foreach (var go in GameObject.scene.ToList())
-            {
-                foreach (var behaviour in go.components.OfType<MonoBehaviour>().ToList())
+                if (!GameObject.scene.Contains(go) || !go.activeSelf || !behaviour.enabled) continue;
+                var routines = behaviour.routines.ToList();
+                if (!behaviour.started)
                 {
-                    if (!GameObject.scene.Contains(go) || !go.activeSelf || !behaviour.enabled) continue;
-                    var routines = behaviour.routines.ToList();
-                    if (!behaviour.started)
-                    {
-                        behaviour.started = true;
-                        behaviour.Call("OnEnable");
-                        if (behaviour.Call("Start") is IEnumerator routine) behaviour.StartCoroutine(routine);
-                    }
-                    behaviour.Call("Update");
-                    foreach (var running in routines)
-                    {
-                        if (!behaviour.routines.Contains(running) ||
-                            running.Current is CustomYieldInstruction wait && wait.keepWaiting) continue;
-                        if (!running.MoveNext()) behaviour.routines.Remove(running);
-                    }
+                    behaviour.started = true;
+                    behaviour.Call("OnEnable");
+                    if (behaviour.Call("Start") is IEnumerator routine) behaviour.StartCoroutine(routine);
                 }
+                behaviour.Call("Update");
+                foreach (var running in routines)
+                    if (behaviour.routines.Contains(running) && !(running.Current is CustomYieldInstruction wait && wait.keepWaiting)
+                        && !running.MoveNext())
+                        behaviour.routines.Remove(running);
             }
-        }
-    }
-
-    public abstract class CustomYieldInstruction
-    {
-        public abstract bool keepWaiting { get; }
-    }
-
-    public class WaitForSeconds : CustomYieldInstruction
-    {
-        private readonly double end;
-        public WaitForSeconds(float seconds) => end = Time.clock + seconds;
-        public override bool keepWaiting => Time.clock < end - 1e-6;
-    }
-
-    public class WaitForSecondsRealtime : WaitForSeconds
-    {
-        public WaitForSecondsRealtime(float seconds) : base(seconds) { }
-    }
-
-    public class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) => this.predicate = predicate;
-        public override bool keepWaiting => !predicate();
     }
 }
 
-namespace UnityEngine.Events
+public abstract class CustomYieldInstruction
 {
-    public delegate void UnityAction();
+    public abstract bool keepWaiting { get; }
+}
 
-    public class UnityEvent
+public class WaitForSeconds : CustomYieldInstruction
+{
+    private readonly double end;
+    public WaitForSeconds(float seconds) => end = Time.clock + seconds - 1e-6;
+    public override bool keepWaiting => Time.clock < end;
+}
+
+public class WaitForSecondsRealtime : WaitForSeconds
+{
+    public WaitForSecondsRealtime(float seconds) : base(seconds) { }
+}
+
+public class WaitUntil : CustomYieldInstruction
+{
+    private readonly Func<bool> predicate;
+    public WaitUntil(Func<bool> predicate) => this.predicate = predicate;
+    public override bool keepWaiting => !predicate();
+}
+
+public struct Vector3
+{
+    public float x, y, z;
+    public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
+    public float magnitude => (float)Math.Sqrt(Dot(this, this));
+    public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
+}
+
+public struct Quaternion
+{
+    public float x, y, z, w;
+    public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+
+    // Rotates a vector: v + 2w(q x v) + 2 q x (q x v), with q the vector part.
+    public static Vector3 operator *(Quaternion q, Vector3 v)
     {
-        private UnityAction listeners;
-        public void AddListener(UnityAction call) => listeners += call;
-        public void Invoke() => listeners?.Invoke();
+        float tx = 2 * (q.y * v.z - q.z * v.y), ty = 2 * (q.z * v.x - q.x * v.z), tz = 2 * (q.x * v.y - q.y * v.x);
+        return new Vector3(v.x + q.w * tx + q.y * tz - q.z * ty,
+                           v.y + q.w * ty + q.z * tx - q.x * tz,
+                           v.z + q.w * tz + q.x * ty - q.y * tx);
     }
 }
 
-namespace UnityEngine.SceneManagement
+public struct Color
 {
-    public static class SceneManager
-    {
-        // The start listens here and builds the named scene's objects.
-        public static event Action<string> sceneLoaded;
+    public float r, g, b, a;
+    public Color(float r, float g, float b) { this.r = r; this.g = g; this.b = b; a = 1; }
+}
 
-        public static void LoadScene(string sceneName)
-        {
-            GameObject.scene.RemoveAll(g => !g.kept);
-            sceneLoaded?.Invoke(sceneName);
-        }
-    }
+public static class Mathf
+{
+    public static float Clamp01(float value) => Math.Clamp(value, 0f, 1f);
+    public static int FloorToInt(float value) => (int)Math.Floor(value);
+}
+
+public static class Random
+{
+    private static readonly System.Random random = new();
+    public static int Range(int minInclusive, int maxExclusive) => random.Next(minInclusive, maxExclusive);
+    public static float value => (float)random.NextDouble();
 }
