@@ -45,7 +45,7 @@ public class BurnManager : MonoBehaviour
     {
         // Random picks are drawn with replacement, so one building can be chosen twice in a pass
         // and fewer than burnCount distinct buildings may ignite.
-        if(burnCount < (burnableBuildings.Count - 1))
+        if(burnCount < burnableBuildings.Count)
         {
             
             for (int i = 0; i < burnCount; i++)

@@ -40,8 +40,8 @@ public class ScoreManager : MonoBehaviour
                 pressureTimeStarted?.Invoke();
             }
 
-            // Strict comparisons mean a frame that lands exactly on the mark fires nothing; timer
-            // clamped to 0 later keeps this from repeating.
+            // A frame that lands exactly on the mark counts; timer clamped to 0 later keeps this from
+            // repeating.
             if (TimerReachedTime(timer, previousTimerValue, 0))
             {
                 endScoreText.text = string.Format("You \"saved\"\n{0} people!", currentScore);
@@ -76,6 +76,6 @@ public class ScoreManager : MonoBehaviour
 
     private bool TimerReachedTime(float currentTime, float previousTime, float hitTime)
     {
-        return currentTime < hitTime && previousTime > hitTime;
+        return currentTime <= hitTime && previousTime > hitTime;
     }
 }
