@@ -219,35 +219,29 @@ public static class Time
                 }
                 behaviour.Call("Update");
                 foreach (var running in routines)
-                    if (behaviour.routines.Contains(running) && !(running.Current is CustomYieldInstruction wait && wait.keepWaiting)
+                    if (behaviour.routines.Contains(running) && !(running.Current is WaitUntil wait && wait.keepWaiting)
                         && !running.MoveNext())
                         behaviour.routines.Remove(running);
             }
     }
 }
 
-public abstract class CustomYieldInstruction
+public class WaitUntil
 {
-    public abstract bool keepWaiting { get; }
+    private readonly Func<bool> predicate;
+    public WaitUntil(Func<bool> predicate) => this.predicate = predicate;
+    internal bool keepWaiting => !predicate();
 }
 
-public class WaitForSeconds : CustomYieldInstruction
+public class WaitForSeconds : WaitUntil
 {
-    private readonly double end;
-    public WaitForSeconds(float seconds) => end = Time.clock + seconds - 1e-6;
-    public override bool keepWaiting => Time.clock < end;
+    public WaitForSeconds(float seconds) : this(Time.clock + seconds - 1e-6) { }
+    private WaitForSeconds(double end) : base(() => Time.clock >= end) { }
 }
 
 public class WaitForSecondsRealtime : WaitForSeconds
 {
     public WaitForSecondsRealtime(float seconds) : base(seconds) { }
-}
-
-public class WaitUntil : CustomYieldInstruction
-{
-    private readonly Func<bool> predicate;
-    public WaitUntil(Func<bool> predicate) => this.predicate = predicate;
-    public override bool keepWaiting => !predicate();
 }
 
 public struct Vector3
