@@ -137,12 +137,12 @@ public class JobTests
     {
         var hero = Hero();
         Collider anna = Person("Anna"), ben = Person("Ben"), cleo = Person("Cleo");
-        Run(0.5f);
-        foreach (var person in new[] { anna, anna, ben, cleo, ben }) hero.gameObject.SendMessage("OnTriggerEnter", person);
-        Assert.Equal(("Anna", "Ben"), (hero.RightHandNPCName, hero.LeftHandNPCName));
+        hero.gameObject.SendMessage("OnTriggerEnter", anna);
         Run(0.5f);
         Assert.Equal(hero.RightHand.position, anna.transform.parent.position);
         Assert.False(anna.GetComponentInParent<Animator>().enabled || anna.GetComponent<Rigidbody>().isKinematic);
+        foreach (var person in new[] { anna, ben, cleo, ben }) hero.gameObject.SendMessage("OnTriggerEnter", person);
+        Assert.Equal(("Anna", "Ben"), (hero.RightHandNPCName, hero.LeftHandNPCName));
         Assert.True(cleo.GetComponentInParent<Animator>().enabled);
     }
 
