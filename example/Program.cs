@@ -74,7 +74,7 @@ Console.WriteLine($"Burning: {Burning()}; sign faces the camera: {sign.transform
 foreach (var person in new[] { anna, anna, ben }) hero.gameObject.SendMessage("OnTriggerEnter", person);
 Time.Step(0.5f);
 Console.WriteLine($"Hands: right {hero.RightHandNPCName}, left {hero.LeftHandNPCName}; Anna's ragdoll follows the right hand: " +
-                  $"{anna.transform.parent.position.Equals(hero.RightHand.position) && !anna.GetComponentInParent<Animator>().enabled}");
+                  $"{anna.transform.parent.position.Equals(hero.RightHand.position) && !anna.GetComponentInParent<Animator>().enabled && !anna.GetComponent<Rigidbody>().isKinematic}");
 Console.WriteLine("Ben hits a wall hard:");
 ben.gameObject.SendMessage("OnCollisionEnter", new Collision { relativeVelocity = new Vector3(0, -25, 0) });
 Console.WriteLine("Spawned under Ben's hips: " + string.Join(", ", GameObject.FindObjectsOfType<Transform>().Where(t => t.parent == ben.transform).Select(t => t.gameObject.name)));
@@ -116,7 +116,7 @@ static Collider Person(string name)
     ragdoll.gameObject.AddComponent<CityPeople.CityPeople>();
     var hips = Add<Rigidbody>(name + " Hips", "NPC");
     hips.transform.parent = ragdoll.transform;
-    (ragdoll.GrabbedRigidbody, ragdoll.rigidbodies) = (hips.transform, new[] { hips });
+    (ragdoll.GrabbedRigidbody, ragdoll.rigidbodies, hips.isKinematic) = (hips.transform, new[] { hips }, true);
     hips.gameObject.AddComponent<NPCHealth>();
     var sound = hips.gameObject.AddComponent<PlaySoundOnCollission>();
     Set(sound, "soundEvent", new EventReference { Path = "event:/Impact" });

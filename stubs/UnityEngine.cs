@@ -148,7 +148,7 @@ public class Collision { public Vector3 relativeVelocity; }
 
 public class Rigidbody : Component
 {
-    public bool isKinematic = true;
+    public bool isKinematic;
     public Vector3 velocity;
     public void WakeUp() { }
 }

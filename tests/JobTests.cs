@@ -43,6 +43,7 @@ public class JobTests
         hips.transform.parent = ragdoll.transform;
         ragdoll.GrabbedRigidbody = hips.transform;
         ragdoll.rigidbodies = new[] { hips.AddComponent<Rigidbody>() };
+        ragdoll.rigidbodies[0].isKinematic = true;
         return hips.AddComponent<Collider>();
     }
 
