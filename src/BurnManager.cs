@@ -54,9 +54,9 @@ public class BurnManager : MonoBehaviour
                 burnableBuildings[randomNumber].GetComponent<BuildingBurn>().Burn();
             }
         }
-        else if(burnCount == burnableBuildings.Count)
+        else if(burnCount >= burnableBuildings.Count)
         {
-            for (int i = 0; i < burnCount; i++)
+            for (int i = 0; i < burnableBuildings.Count; i++)
             {
                 burnableBuildings[i].GetComponent<BuildingBurn>().Burn();
             }

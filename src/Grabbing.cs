@@ -43,9 +43,9 @@ public class Grabbing : MonoBehaviour
 
         }
 
-        // When both names match, the same NPC is held twice, so the left slot is cleared and it is
-        // moved back to the right hand.
-        if (LeftHandNPCName == RightHandNPCName)
+        // When the same NPC is held twice, the left slot is cleared and it is moved back to the
+        // right hand.
+        if (LeftHandNPCRagdollProporties == RightHandNPCRagdollProporties)
         {
           LeftHandNPCName = "";
           LeftHandNPCRagdollProporties = null;

@@ -96,19 +96,20 @@ public class JobTests
     }
 
     [Theory]
-    [InlineData(false, 1, 2)]
-    [InlineData(true, 3, 3)]
-    public void BuildingsCatchFireAtStartAndAgainEveryBurnTimer(bool burnAtStart, int least, int most)
+    [InlineData(false, 2, 1, 2)]
+    [InlineData(false, 4, 3, 3)]
+    [InlineData(true, 2, 3, 3)]
+    public void BuildingsCatchFireAtStartAndAgainEveryBurnTimer(bool burnAtStart, int burnCount, int least, int most)
     {
         var burnManager = Add<BurnManager>();
-        (burnManager.burnCount, burnManager.burnTimer, burnManager.burnAtStart) = (2, 3, burnAtStart);
+        (burnManager.burnCount, burnManager.burnTimer, burnManager.burnAtStart) = (burnCount, 3, burnAtStart);
         var fires = new[] { Add<Transform>(), Add<Transform>(), Add<Transform>() }.Select(t => t.gameObject).ToArray();
         foreach (var fire in fires) (Add<BuildingBurn>("Burnable").fire = fire).SetActive(false);
         Run(0.5f);
         Assert.InRange(fires.Count(f => f.activeSelf), least, most);
         foreach (var fire in fires) fire.SetActive(false);
         Run(3);
-        Assert.InRange(fires.Count(f => f.activeSelf), burnAtStart ? 0 : 1, burnAtStart ? 0 : 2);
+        Assert.InRange(fires.Count(f => f.activeSelf), burnAtStart ? 0 : least, burnAtStart ? 0 : most);
     }
 
     [Fact]
@@ -137,13 +138,14 @@ public class JobTests
     public void HeroGrabsRightThenLeftNeverOnePersonTwiceAndNoThird()
     {
         var hero = Hero();
-        Collider anna = Person("Anna"), ben = Person("Ben"), cleo = Person("Cleo");
+        Collider anna = Person("Anna"), twin = Person("Anna"), cleo = Person("Cleo");
         hero.gameObject.SendMessage("OnTriggerEnter", anna);
         Run(0.5f);
         Assert.Equal(hero.RightHand.position, anna.transform.parent.position);
         Assert.False(anna.GetComponentInParent<Animator>().enabled || anna.GetComponent<Rigidbody>().isKinematic);
-        foreach (var person in new[] { anna, ben, cleo, ben }) hero.gameObject.SendMessage("OnTriggerEnter", person);
-        Assert.Equal(("Anna", "Ben"), (hero.RightHandNPCName, hero.LeftHandNPCName));
+        foreach (var person in new[] { anna, twin, cleo, twin }) hero.gameObject.SendMessage("OnTriggerEnter", person);
+        Assert.Equal(new[] { anna, twin }.Select(p => p.GetComponentInParent<CharacterRagdollProporties>()),
+                     new[] { hero.RightHandNPCRagdollProporties, hero.LeftHandNPCRagdollProporties });
         Assert.True(cleo.GetComponentInParent<Animator>().enabled);
     }
 
