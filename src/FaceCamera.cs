@@ -6,7 +6,6 @@ public class FaceCamera : MonoBehaviour
     {
         // Copying the camera rotation keeps the object parallel to the view plane rather than
         // pointing at the camera position.
-        Quaternion newRotation = Camera.main.transform.rotation;
-        transform.rotation = newRotation;
+        transform.rotation = Camera.main.transform.rotation;
     }
 }

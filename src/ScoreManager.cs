@@ -61,8 +61,7 @@ public class ScoreManager : MonoBehaviour
         int minutes = Mathf.FloorToInt(timer / 60);
         // Example: timer 75.4 gives 1 minute and 15 seconds, shown as "1:15".
         int seconds = Mathf.FloorToInt(timer - minutes * 60);
-        string niceTime = string.Format("{0:0}:{1:00}", minutes, seconds);
-        timerText.SetText(niceTime);
+        timerText.SetText(string.Format("{0:0}:{1:00}", minutes, seconds));
         // Red stays 1 while green and blue fade from 1 to 0, so the text turns redder as time runs
         // out; startTime of 0 would divide by zero.
         var value = timer / startTime;
