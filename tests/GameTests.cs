@@ -14,11 +14,11 @@ using Object = UnityEngine.Object;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // Each test builds the few objects its job needs in a fresh scene, steps frames and reads the result.
-public class JobTests
+public class GameTests
 {
     readonly StringWriter console = new();
 
-    public JobTests()
+    public GameTests()
     {
         SceneManager.LoadScene("Test");
         Console.SetOut(console);
